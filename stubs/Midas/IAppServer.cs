@@ -1,0 +1,18 @@
+// Stand-in for the MIDAS interop interface: the type library's interop assembly is not served by
+// any registry, so this small assembly holds only the interface that KGeBscar implements.
+namespace Midas
+{
+    /// <summary>
+    /// The MIDAS application server interface that a MIDAS client calls on the object it creates.
+    /// </summary>
+    public interface IAppServer
+    {
+        object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData);
+        object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData);
+        object AS_DataRequest(string ProviderName, object Data);
+        object AS_GetProviderNames();
+        object AS_GetParams(string ProviderName, ref object OwnerData);
+        object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData);
+        void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData);
+    }
+}
