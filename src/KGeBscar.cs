@@ -309,7 +309,7 @@ namespace KGeBscarBD
             {                
                 p_data_out = 0;                
                 p_txtError = erTimeOut.Message;
-                return 0;
+                return -1;
             }
             catch (Exception ex)
             {
@@ -326,8 +326,7 @@ namespace KGeBscarBD
             // This uses the values from the last Set_Appserver call. If that call was never made,
             // both values are null.
             Set_Appserver(g_valueA, g_valueB);
-            // A timeout during this login returns 0, which counts as success here, so the retry
-            // that follows runs on the new channel.
+            // A timeout during this login returns -1, so it is thrown like any failed login.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
             {
                 throw new COMException(g_Txterror);

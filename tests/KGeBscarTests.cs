@@ -54,6 +54,9 @@ namespace KGeBscarBD.Tests
             Assert.Equal(1, this.server.ProgramLogin(new object[] { "" }, out output, out error));
             Assert.Equal("El usuario es obligatorio", error);
             Assert.Throws<COMException>(() => this.server.ProgramLogin("ana", out output, out error));
+            this.host.Close();
+            this.host = AppServer.Open(this.port);
+            Assert.NotEqual(0, this.server.ProgramLogin(new object[] { "ana" }, out output, out error));
         }
 
         [Fact]
