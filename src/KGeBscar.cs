@@ -335,11 +335,15 @@ namespace KGeBscarBD
 
         /// <summary>
         /// This must be called first. It remembers both values so the channel can be rebuilt later,
-        /// and it replaces any previous channel without closing it.
+        /// and it aborts any previous channel before replacing it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA; g_valueB = valueB;
+            if (this.com != null)
+            {
+                ((IClientChannel)this.com).Abort();
+            }
             com = new KactusDiscovery.ServiceWrapper<IKGeBscarWCF>(valueA, valueB).Channel;
         }
 
