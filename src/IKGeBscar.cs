@@ -10,7 +10,7 @@ namespace KGeBscarBD
     [ComVisible(true), Guid("5CFEC024-14BA-4018-9C27-A5607F529C8D")]
     public interface IKGeBscar
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         /// <summary>
         /// The integer result is the service's own status; a nonzero value also means failure when
         /// the bridge logs in again on its own.

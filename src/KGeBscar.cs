@@ -29,8 +29,8 @@ namespace KGeBscarBD
         /// These hold the two values last passed to Set_Appserver, which InicializaServer reuses to
         /// rebuild the channel.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         /// <summary>
         /// Appended to timeout and communication errors so the client sees an inactivity message
         /// instead of the raw service text.
@@ -325,7 +325,7 @@ namespace KGeBscarBD
         {
             // This uses the values from the last Set_Appserver call. If that call was never made,
             // both values are null.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // A timeout during this login returns -1, so it is thrown like any failed login.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
             {
@@ -337,14 +337,14 @@ namespace KGeBscarBD
         /// This must be called first. It remembers both values so the channel can be rebuilt later,
         /// and it aborts any previous channel before replacing it.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA; g_valueB = valueB;
+            g_host = host; g_port = port;
             if (this.com != null)
             {
                 ((IClientChannel)this.com).Abort();
             }
-            com = new KactusDiscovery.ServiceWrapper<IKGeBscarWCF>(valueA, valueB).Channel;
+            com = new KactusDiscovery.ServiceWrapper<IKGeBscarWCF>(host, port).Channel;
         }
 
         void OnChannelFaulted(object sender, EventArgs e)

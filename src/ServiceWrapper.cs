@@ -4,14 +4,14 @@ namespace KactusDiscovery
 
     /// <summary>
     /// Opens the session channel of contract T to the application server listening on
-    /// net.tcp://valueA:valueB/{name of T}, where valueA is the host name and valueB the port.
+    /// net.tcp://host:port/{name of T}.
     /// </summary>
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                "net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+                "net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             this.Channel = factory.CreateChannel();
         }
 
