@@ -41,14 +41,14 @@ namespace KGeBscarBD
         {            
             try
             {
-                object obj2 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result becomes DBNull so the COM caller receives a variant it can test,
                 // rather than an empty object.
-                if (obj2 == null)
+                if (result == null)
                 {
                     return DBNull.Value;
                 }
-                return obj2;
+                return result;
             }
             catch (FaultException exception)
             {
@@ -60,12 +60,12 @@ namespace KGeBscarBD
                 // call exactly once. A failure on the retry is not caught here and escapes as the
                 // raw exception.
                 this.InicializaServer();                
-                object obj3 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj3 == null)
+                object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (result == null)
                 {
                     return DBNull.Value; 
                 }
-                return obj3;
+                return result;
             }
             catch (TimeoutException erTimeOut)
             {
@@ -90,24 +90,24 @@ namespace KGeBscarBD
             {
                 Params = "";
             }
-            object[] objArray;
+            object[] paramsArray;
             if ((Params is object[]) && !(Params is DBNull))
             {
-                objArray = (object[]) Params;
+                paramsArray = (object[]) Params;
             }
             else
             {
-                objArray = new object[1];
-                objArray[0] = Params;
+                paramsArray = new object[1];
+                paramsArray[0] = Params;
             }
            
             try
             {
-                object obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);                
-                // Params is reset to an empty string after the call; the objArray the service
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramsArray, ref OwnerData);                
+                // Params is reset to an empty string after the call; the paramsArray the service
                 // returns by ref is not passed back to the caller.
                 Params = "";
-                return obj2;
+                return result;
             }
             catch (FaultException exception)
             {
@@ -116,9 +116,9 @@ namespace KGeBscarBD
             catch (CommunicationException)
             {
                 this.InicializaServer();                
-                object obj3 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);                
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref paramsArray, ref OwnerData);                
                 Params = "";
-                return obj3;
+                return result;
             }
             catch (TimeoutException erTimeOut)
             {                
@@ -132,21 +132,21 @@ namespace KGeBscarBD
 
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] objArray;
+            object[] dataArray;
             // Anything other than DBNull must already be an object[], or the cast throws
             // InvalidCastException before the try block is reached.
             if (!(Data is DBNull))
             {
-                objArray = (object[]) Data;
+                dataArray = (object[]) Data;
             }
             else
             {
-                objArray = new object[1];
-                objArray[0] = "";
+                dataArray = new object[1];
+                dataArray[0] = "";
             }            
             try
             {
-                return this.com.AS_DataRequest(ProviderName, objArray);
+                return this.com.AS_DataRequest(ProviderName, dataArray);
             }
             catch (FaultException exception)
             {
@@ -155,7 +155,7 @@ namespace KGeBscarBD
             catch (CommunicationException)
             {
                 this.InicializaServer();                
-                return this.com.AS_DataRequest(ProviderName, objArray);
+                return this.com.AS_DataRequest(ProviderName, dataArray);
             }
             catch (TimeoutException erTimeOut)
             {                
@@ -281,10 +281,10 @@ namespace KGeBscarBD
                 g_data_in = p_data_in;
                 // A non-array input throws InvalidCastException, which is caught below and
                 // rethrown as a COMException with only the message.
-                object[] objArray1 = (object[])p_data_in;
+                object[] dataArray = (object[])p_data_in;
 
-                int Res = this.com.ProgramLogin(objArray1, out objArray1, out p_txtError);
-                p_data_out = objArray1;
+                int Res = this.com.ProgramLogin(dataArray, out dataArray, out p_txtError);
+                p_data_out = dataArray;
                 return Res;
                 
             }
@@ -353,23 +353,23 @@ namespace KGeBscarBD
 
         public int Generic(object pDataIN, out object pDataOUT) 
         {
-            object[] objArray1;
+            object[] dataArray;
             // DBNull is sent as a one-element array holding an empty string; any other non-array
             // input throws outside the try block.
             if (pDataIN is DBNull)
             {
-                objArray1 = new object[1];
-                objArray1[0] = "";
+                dataArray = new object[1];
+                dataArray[0] = "";
             }
             else
             {
-                objArray1 = (object[])pDataIN;
+                dataArray = (object[])pDataIN;
             }
 
             try
             {
-                int Res = this.com.Generic(objArray1, out objArray1);
-                pDataOUT = objArray1;
+                int Res = this.com.Generic(dataArray, out dataArray);
+                pDataOUT = dataArray;
                 return Res;
                 
             }
@@ -445,11 +445,11 @@ namespace KGeBscarBD
         {
             try
             {
-                object[] objArray = (object[])pArrPrograma;
-                object[] objArray2;
+                object[] programsArray = (object[])pArrPrograma;
+                object[] pathsArray;
 
-                this.com.BuscarPathProgramaArreglo(objArray, pStParams, pStTipUsua, pStCodUsua, out objArray2);
-                pDataOUT = objArray2;
+                this.com.BuscarPathProgramaArreglo(programsArray, pStParams, pStTipUsua, pStCodUsua, out pathsArray);
+                pDataOUT = pathsArray;
 
             }
             catch (FaultException exception)
@@ -528,11 +528,11 @@ namespace KGeBscarBD
         {
             try     
             {
-                object[] objArray = (object[])pDataIN;
-                object[] objArray2;
+                object[] dataArray = (object[])pDataIN;
+                object[] dataOutArray;
 
-                int iRes = this.com.EjecutarSQL(objArray, out objArray2, out pStError);                
-                pDataOUT = objArray2;
+                int iRes = this.com.EjecutarSQL(dataArray, out dataOutArray, out pStError);                
+                pDataOUT = dataOutArray;
                 return iRes;
 
             }
