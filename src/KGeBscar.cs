@@ -474,10 +474,7 @@ namespace KGeBscarBD
         {
             try
             {
-                object[] objArray = (object[])pDataIN;
-
-                int Res = this.com.GenerarRMT(objArray);
-                return Res;
+                return this.com.GenerarRMT((object[])pDataIN);
                 
             }
             catch (FaultException exception)
@@ -502,9 +499,7 @@ namespace KGeBscarBD
         {
             try
             {
-                object[] objArray = (object[])pDataIN;
-
-                this.com.AsignaEmpresa(objArray);                
+                this.com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException fExc)
             {
@@ -566,7 +561,7 @@ namespace KGeBscarBD
                 }
                 else
                 {
-                    ((ICommunicationObject)((IClientChannel)this.com)).Close();
+                    ((IClientChannel)this.com).Close();
                 }
             }
         }
